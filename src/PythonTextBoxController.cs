@@ -141,6 +141,18 @@ namespace Editor
             _textBox.SetText(text , currentIndex);
             _isUpdating = false;
         }
+        /// <summary>
+        /// Takes the form that owns the text box once it has loaded, and raises Initialized.
+        /// </summary>
+        internal void SetOwnerForm(Form ownerForm)
+        {
+            _ownerForm = ownerForm;
+            OnInitialized();
+        }
+        internal Form OwnerForm
+        {
+            get { return _ownerForm; }
+        }
         internal Point GetBasePositoin()
         {
             return _textBox.PointToScreen(new Point(0, 0));

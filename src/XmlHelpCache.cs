@@ -115,10 +115,6 @@ namespace Editor
         /// </summary>
         private string CreateKey(MethodBase method)
         {
-            // This throws InvalidOperationException when the declaring type is not generic, so
-            // such methods never get a key.
-            method.DeclaringType.GetGenericTypeDefinition();
-
             // No Arguments
             //　N:System.Web.UI.TemplatePartialCachingControl
             //　F:System.AppDomainManagerInitializationOptions.None

@@ -103,6 +103,7 @@ namespace Editor.Parser.IronPythonParser
         Composition_IsNot = 91,
         Composition_NotIn = 92,
         longstring5 = 93,
-        longstring6 = 94
+        longstring6 = 94,
+        unknown = 95
     }
 }
