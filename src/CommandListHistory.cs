@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace Editor
@@ -16,13 +17,13 @@ namespace Editor
 
         internal CommandListHistoryIterator GetEndIterator()
         {
-            return new CommandListHistoryIterator(_commands, _commands.Count - 1);
+            return new CommandListHistoryIterator(_commands, _commands.Count);
         }
     }
 
     /// <summary>
-    /// Stands on an entry, or gives "" on an empty history; it steps no further than the oldest
-    /// and the newest entry.
+    /// Stands on an entry, or past the newest at first, where it gives ""; it steps no further
+    /// than the oldest and the newest entry.
     /// </summary>
     class CommandListHistoryIterator
     {
@@ -37,15 +38,12 @@ namespace Editor
 
         internal string GetValue()
         {
-            return _index < 0 ? "" : _commands[_index];
+            return _index < 0 || _index >= _commands.Count ? "" : _commands[_index];
         }
 
         internal void Increment()
         {
-            if (_index < _commands.Count - 1)
-            {
-                _index++;
-            }
+            _index = Math.Min(_index + 1, _commands.Count - 1);
         }
 
         internal void Decrement()

@@ -112,20 +112,20 @@ namespace Editor
             {
                 if (_lastKey == Keys.Up)
                 {
-                    // The current entry is shown before the iterator moves, so each press shows
-                    // the entry it points at and then steps on.
+                    // The iterator steps first and the entry it then stands on is shown, so Down
+                    // after some Ups shows the next newer command.
+                    _iterator.Decrement();
                     string value = _iterator.GetValue();
                     SetText(value , value.Length);
                     _textBox.SelectAll();
-                    _iterator.Decrement();
                     e.Handled = true;
                 }
                 else if (_lastKey == Keys.Down)
                 {
+                    _iterator.Increment();
                     string value = _iterator.GetValue();
                     SetText(value,  value.Length);
                     _textBox.SelectAll();
-                    _iterator.Increment();
                     e.Handled = true;
                 }
             }

@@ -150,8 +150,10 @@ namespace Editor
             StringBuilder sb = new StringBuilder();
             sb.Append("M:");
 
-            // Uses Type.Name, so a generic type keeps its arity suffix, e.g. List`1.
-            sb.Append(method.DeclaringType.Namespace + "." + method.DeclaringType.Name);
+            // A generic type is named by its definition, e.g. List`1, and a nested type after the
+            // type that contains it, e.g. List`1.Enumerator.
+            Type declaringType = method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericTypeDefinition() : method.DeclaringType;
+            sb.Append(declaringType.FullName.Replace('+', '.'));
             sb.Append(".");
             if (method.IsConstructor)
             {
@@ -160,6 +162,10 @@ namespace Editor
             else
             {
                 sb.Append(method.Name);
+                if (method.IsGenericMethod)
+                {
+                    sb.Append("``" + method.GetGenericArguments().Length);
+                }
             }
             ParameterInfo[] ps = method.GetParameters();
             if (ps.Length != 0)
@@ -180,14 +186,23 @@ namespace Editor
 
         /// <summary>
         /// A generic parameter type becomes Name{`0,`1}, e.g. List`1 with one type argument gives
-        /// System.Collections.Generic.List{`0}.
+        /// System.Collections.Generic.List{`0}; a type parameter T becomes `0 (the type's) or ``0
+        /// (the method's), T[] becomes ``0[] and ref T ``0@; a nested type keeps its container.
         /// </summary>
         private string CreateGenericParameterKey(System.Type type)
         {
+            if (type.HasElementType)
+            {
+                return CreateGenericParameterKey(type.GetElementType()) + type.Name.Substring(type.GetElementType().Name.Length).Replace('&', '@');
+            }
+            if (type.IsGenericParameter)
+            {
+                return (type.DeclaringMethod == null ? "`" : "``") + type.GenericParameterPosition;
+            }
             Type[] genericParameters = type.GetGenericArguments();
             if (genericParameters.Length == 0)
             {
-                return type.Namespace + "." + type.Name;
+                return type.FullName.Replace('+', '.');
             }
             // Strips the backtick and everything after it, so "List`1" becomes "List".
             Regex regex = new Regex("`.+");

@@ -62,6 +62,7 @@ public class ConsoleTests
             Press(form, Keys.Up);
             Assert.Equal("a = 1", form.Input.Text);
             Press(form, Keys.Down);
+            Assert.Equal("b = 2", form.Input.Text);
             Press(form, Keys.Down);
             Assert.Equal("b = 2", form.Input.Text);
         }

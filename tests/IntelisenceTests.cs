@@ -100,5 +100,7 @@ public class IntelisenceTests
         helps = dictionary.GetHelp(parser.Parse("System.Text.StringBuilder(", 26, null));
         Assert.Contains(helps, h => h.Signature == "StringBuilder(Int32 capacity)");
         Assert.Contains(helps, h => h.Summary.StartsWith("Initializes a new instance"));
+        helps = dictionary.GetHelp(parser.Parse("System.Array.IndexOf(", 21, null));
+        Assert.Contains(helps, h => h.Signature == "Int32 IndexOf(T[] array, T value)" && h.Summary.StartsWith("Searches for"));
     }
 }
