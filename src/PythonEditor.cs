@@ -104,7 +104,7 @@ namespace Editor
         /// </summary>
         private void ShowPopups()
         {
-            Point location = Controller.GetBasePositoin();
+            Point location = Controller.GetBasePosition();
             Point caret = Win32.GetCaretPosition();
             location.Offset(caret.X, caret.Y + Control.DefaultFont.Height);
             _intelisenceWindow.Location = location;

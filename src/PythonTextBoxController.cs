@@ -153,7 +153,7 @@ namespace Editor
         {
             get { return _ownerForm; }
         }
-        internal Point GetBasePositoin()
+        internal Point GetBasePosition()
         {
             return _textBox.PointToScreen(new Point(0, 0));
         }
