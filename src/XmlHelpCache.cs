@@ -31,8 +31,7 @@ namespace Editor
         internal string GetHelp(MethodBase method)
         {
             XmlHelpCacheContent content = null;
-            bool ret =_cache.TryGetValue(method.DeclaringType.Assembly , out content);
-            if (ret == false)
+            if (!_cache.TryGetValue(method.DeclaringType.Assembly , out content))
             {
                 return "";
             }
@@ -50,11 +49,11 @@ namespace Editor
     {
         private XmlDocument _xDoc = new XmlDocument();
         /// <summary>
-        /// Both patterns replace a type reference in a summary with its short name: regex1 matches
-        /// the self-closing form, regex2 the form with an empty closing tag.
+        /// Both patterns replace a type reference in a summary with its short name: _selfClosingSeeRegex
+        /// matches the self-closing form, _emptySeeRegex the form with an empty closing tag.
         /// </summary>
-        Regex regex1 = new Regex("<see cref=\"T:(?<cls>[^\"]+)\" */>", RegexOptions.Compiled);
-        Regex regex2 = new Regex("<see cref=\"T:(?<cls>[^\"]+)\" *> *</see>", RegexOptions.Compiled);
+        Regex _selfClosingSeeRegex = new Regex("<see cref=\"T:(?<cls>[^\"]+)\" */>", RegexOptions.Compiled);
+        Regex _emptySeeRegex = new Regex("<see cref=\"T:(?<cls>[^\"]+)\" *> *</see>", RegexOptions.Compiled);
 
         internal XmlHelpCacheContent(XmlDocument xDoc)
         {
@@ -83,10 +82,9 @@ namespace Editor
 
         private string ReplaceXmlToText(string text)
         {
-            if (regex1.IsMatch(text))
+            if (_selfClosingSeeRegex.IsMatch(text))
             {
-                MatchCollection matches = regex1.Matches(text);
-                foreach (Match m in matches)
+                foreach (Match m in _selfClosingSeeRegex.Matches(text))
                 {
                     string  cls = m.Groups[1].Value;
                     cls = TypeNameService.ToSimpleTypeName(cls);
@@ -95,10 +93,9 @@ namespace Editor
                     text = text.Replace(m.Value, cls);
                 }
             }
-            if (regex2.IsMatch(text))
+            if (_emptySeeRegex.IsMatch(text))
             {
-                MatchCollection matches = regex2.Matches(text);
-                foreach (Match m in matches)
+                foreach (Match m in _emptySeeRegex.Matches(text))
                 {
                     string cls = m.Groups[1].Value;
                     cls = TypeNameService.ToSimpleTypeName(cls);
@@ -206,11 +203,11 @@ namespace Editor
             }
             // Strips the backtick and everything after it, so "List`1" becomes "List".
             Regex regex = new Regex("`.+");
-            string fixdName = regex.Replace(type.Name, "");
+            string fixedName = regex.Replace(type.Name, "");
             StringBuilder sb = new StringBuilder();
             sb.Append(type.Namespace);
             sb.Append(".");
-            sb.Append(fixdName);
+            sb.Append(fixedName);
             sb.Append("{");
             for (int i = 0; i < genericParameters.Length; i ++ )
             {
