@@ -142,9 +142,7 @@ namespace Editor.Parser.IronPythonParser
             /// </summary>
             public Object value ()
             {
-                PyToken yylval;
-                yylval = _tokens [ Position ];
-                return ( yylval );
+                return ( _tokens [ Position ] );
             }
         }
 }
