@@ -5,6 +5,6 @@ namespace Editor
     /// </summary>
     public interface ITextOutout
     {
-        void OutputText( string Text);
+        void OutputText( string text);
     }
 }

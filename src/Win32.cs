@@ -13,10 +13,10 @@ namespace Editor
             public uint x;
             public uint y;
 
-            public PointAPI(uint p1, uint p2)
+            public PointAPI(uint x, uint y)
             {
-                this.x = p1;
-                this.y = p2;
+                this.x = x;
+                this.y = y;
             }
         }
 

@@ -79,11 +79,11 @@ namespace Editor.Parser.IronPythonParser
         internal PyTokenCollection GetSubTokens ( string text )
         {
             PyTokenCollection tokens = new PyTokenCollection ();
-            string temp = "";
+            string joinedText = "";
             for ( int i = 0; i < this.Count; i ++ )
             {
-                temp += this [ i ].ToOriginalText ();
-                if (text.StartsWith(temp))
+                joinedText += this [ i ].ToOriginalText ();
+                if (text.StartsWith(joinedText))
                 {
                     tokens.Add ( this [ i ] );
                 }
