@@ -1,5 +1,6 @@
 using System;
 using Editor.Parser.IronPythonParser.yyParser;
+using static Editor.Parser.IronPythonParser.PyParser;
 
 namespace Editor.Parser.IronPythonParser
 {
@@ -36,36 +37,36 @@ namespace Editor.Parser.IronPythonParser
             /// <summary>
             /// Maps each token type to the number the parser uses for it. The numbers must match
             /// the parser's token constants; several token types share one number, e.g. every
-            /// numeric form gives 257 and every string form gives 269.
+            /// numeric form gives NUMBER and every string form gives STRING.
             /// </summary>
             public int token () {
                 switch ( _tokens [ Position ].Type ) {
-                    case TokenType.identifier: return ( 258 );
-                    case TokenType.floatnumber1: return ( 257 );
-                    case TokenType.floatnumber2: return ( 257 );
-                    case TokenType.floatnumber3: return ( 257 );
-                    case TokenType.octinteger: return ( 257 );
-                    case TokenType.hexinteger: return ( 257 );
-                    case TokenType.integer: return ( 257 );
-                    case TokenType.longstring1: return ( 269 );
-                    case TokenType.longstring2: return ( 269 );
-                    case TokenType.longstring3: return ( 269 );
-                    case TokenType.longstring4: return ( 269 );
-                    case TokenType.longstring5: return ( 269 );
-                    case TokenType.longstring6: return ( 269 );
+                    case TokenType.identifier: return ( NAME );
+                    case TokenType.floatnumber1: return ( NUMBER );
+                    case TokenType.floatnumber2: return ( NUMBER );
+                    case TokenType.floatnumber3: return ( NUMBER );
+                    case TokenType.octinteger: return ( NUMBER );
+                    case TokenType.hexinteger: return ( NUMBER );
+                    case TokenType.integer: return ( NUMBER );
+                    case TokenType.longstring1: return ( STRING );
+                    case TokenType.longstring2: return ( STRING );
+                    case TokenType.longstring3: return ( STRING );
+                    case TokenType.longstring4: return ( STRING );
+                    case TokenType.longstring5: return ( STRING );
+                    case TokenType.longstring6: return ( STRING );
                     case TokenType.powerEqual: return ( 299 );
                     case TokenType.rightShiftEqual: return ( 300 );
                     case TokenType.leftShiftEqual: return ( 301 );
                     case TokenType.dot3: return ( 302 );
-                    case TokenType.power: return ( 268 );
-                    case TokenType.slash2: return ( 297 );
-                    case TokenType.leftShift: return ( 266 );
-                    case TokenType.rightShift: return ( 267 );
-                    case TokenType.notEqual2: return ( 279 );
-                    case TokenType.graterEqual: return ( 277 );
-                    case TokenType.lessEqual: return ( 278 );
-                    case TokenType.equal2: return ( 276 );
-                    case TokenType.notEqual: return ( 280 );
+                    case TokenType.power: return ( POWER );
+                    case TokenType.slash2: return ( DOUBLESLASH );
+                    case TokenType.leftShift: return ( LEFTSHIFT );
+                    case TokenType.rightShift: return ( RIGHTSHIFT );
+                    case TokenType.notEqual2: return ( NOTEQUAL2 );
+                    case TokenType.graterEqual: return ( GREATEREQUAL );
+                    case TokenType.lessEqual: return ( LESSEQUAL );
+                    case TokenType.equal2: return ( EQEQUAL );
+                    case TokenType.notEqual: return ( NOTEQUAL );
                     case TokenType.plusEqual: return ( 303 );
                     case TokenType.minusEqual: return ( 304 );
                     case TokenType.asteriskEqua: return ( 305 );
@@ -74,34 +75,34 @@ namespace Editor.Parser.IronPythonParser
                     case TokenType.ampersandEqual: return ( 308 );
                     case TokenType.caretEqual: return ( 309 );
                     case TokenType.verticalBarEqual: return ( 310 );
-                    case TokenType.shortstring1: return ( 269 );
-                    case TokenType.shortstring2: return ( 269 );
-                    case TokenType.shortstring3: return ( 269 );
-                    case TokenType.shortstring4: return ( 269 );
-                    case TokenType.parenOpen: return ( 264 );
-                    case TokenType.parenClose: return ( 265 );
-                    case TokenType.braceOpen: return ( 295 );
-                    case TokenType.braceClose: return ( 296 );
-                    case TokenType.bracketOpen: return ( 292 );
-                    case TokenType.bracketClose: return ( 293 );
-                    case TokenType.comma: return ( 288 );
-                    case TokenType.backApostrophe: return ( 311 );
-                    case TokenType.colon: return ( 286 );
-                    case TokenType.dot: return ( 270 );
-                    case TokenType.asterisk: return ( 261 );
-                    case TokenType.equal: return ( 289 );
-                    case TokenType.dash: return ( 260 );
-                    case TokenType.plus: return ( 259 );
-                    case TokenType.tilde: return ( 263 );
-                    case TokenType.slash: return ( 262 );
-                    case TokenType.percent: return ( 298 );
-                    case TokenType.ampersand: return ( 271 );
-                    case TokenType.caret: return ( 272 );
-                    case TokenType.verticalBar: return ( 273 );
-                    case TokenType.lessThan: return ( 274 );
-                    case TokenType.graterThan: return ( 275 );
+                    case TokenType.shortstring1: return ( STRING );
+                    case TokenType.shortstring2: return ( STRING );
+                    case TokenType.shortstring3: return ( STRING );
+                    case TokenType.shortstring4: return ( STRING );
+                    case TokenType.parenOpen: return ( LPAR );
+                    case TokenType.parenClose: return ( RPAR );
+                    case TokenType.braceOpen: return ( LBRACE );
+                    case TokenType.braceClose: return ( RBRACE );
+                    case TokenType.bracketOpen: return ( LSQB );
+                    case TokenType.bracketClose: return ( RSQB );
+                    case TokenType.comma: return ( COMMA );
+                    case TokenType.backApostrophe: return ( BACKQUOTE );
+                    case TokenType.colon: return ( COLON );
+                    case TokenType.dot: return ( DOT );
+                    case TokenType.asterisk: return ( STAR );
+                    case TokenType.equal: return ( EQUAL );
+                    case TokenType.dash: return ( MINUS );
+                    case TokenType.plus: return ( PLUS );
+                    case TokenType.tilde: return ( TILDE );
+                    case TokenType.slash: return ( SLASH );
+                    case TokenType.percent: return ( PERCENT );
+                    case TokenType.ampersand: return ( AMPER );
+                    case TokenType.caret: return ( CIRCUMFLEX );
+                    case TokenType.verticalBar: return ( VBAR );
+                    case TokenType.lessThan: return ( LESS );
+                    case TokenType.graterThan: return ( GREATER );
                     case TokenType.atSign: return ( 312 );
-                    case TokenType.reserved_and: return ( 284 );
+                    case TokenType.reserved_and: return ( AND );
                     case TokenType.reserved_as: return ( 313 );
                     case TokenType.reserved_assert: return ( 314 );
                     case TokenType.reserved_break: return ( 315 );
@@ -110,20 +111,20 @@ namespace Editor.Parser.IronPythonParser
                     case TokenType.reserved_def: return ( 318 );
                     case TokenType.reserved_del: return ( 319 );
                     case TokenType.reserved_elif: return ( 320 );
-                    case TokenType.reserved_else: return ( 291 );
+                    case TokenType.reserved_else: return ( ELSE );
                     case TokenType.reserved_except: return ( 321 );
                     case TokenType.reserved_exec: return ( 322 );
                     case TokenType.reserved_finally: return ( 323 );
-                    case TokenType.reserved_for: return ( 294 );
+                    case TokenType.reserved_for: return ( FOR );
                     case TokenType.reserved_from: return ( 324 );
                     case TokenType.reserved_global: return ( 325 );
-                    case TokenType.reserved_if: return ( 290 );
+                    case TokenType.reserved_if: return ( IF );
                     case TokenType.reserved_import: return ( 326 );
-                    case TokenType.reserved_in: return ( 283 );
-                    case TokenType.reserved_is: return ( 281 );
-                    case TokenType.reserved_lambda: return ( 287 );
-                    case TokenType.reserved_not: return ( 282 );
-                    case TokenType.reserved_or: return ( 285 );
+                    case TokenType.reserved_in: return ( IN );
+                    case TokenType.reserved_is: return ( IS );
+                    case TokenType.reserved_lambda: return ( LAMBDA );
+                    case TokenType.reserved_not: return ( NOT );
+                    case TokenType.reserved_or: return ( OR );
                     case TokenType.reserved_pass: return ( 327 );
                     case TokenType.reserved_print: return ( 328 );
                     case TokenType.reserved_raise: return ( 329 );

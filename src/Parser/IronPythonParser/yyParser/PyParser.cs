@@ -22,7 +22,7 @@ namespace Editor.Parser.IronPythonParser
     /// </summary>
     class PyParser
     {
-        const int NUMBER = 257, NAME = 258, PLUS = 259, MINUS = 260, STAR = 261, SLASH = 262, TILDE = 263,
+        internal const int NUMBER = 257, NAME = 258, PLUS = 259, MINUS = 260, STAR = 261, SLASH = 262, TILDE = 263,
             LPAR = 264, RPAR = 265, LEFTSHIFT = 266, RIGHTSHIFT = 267, POWER = 268, STRING = 269, DOT = 270,
             AMPER = 271, CIRCUMFLEX = 272, VBAR = 273, LESS = 274, GREATER = 275, EQEQUAL = 276,
             GREATEREQUAL = 277, LESSEQUAL = 278, NOTEQUAL2 = 279, NOTEQUAL = 280, IS = 281, NOT = 282, IN = 283,
